@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Data holder for a cell (x, y) and one of four directions.
+/// </summary>
+public class HintBase{
+	public enum Direction{Up, Down, Left, Right};
+	
+	public Direction dir;
+	
+	public int x;
+	public int y;
+	
+	public HintBase(int x, int y, Direction dir){
+		this.dir = dir;
+		this.x = x;
+		this.y = y;
+	}
+}
