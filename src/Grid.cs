@@ -314,7 +314,7 @@ public class Grid : MonoBehaviour
                                     {
                                         // In crushing mode a tap removes one tile and records it
                                         // as a one-tile Match with Start equal to End.
-                                        tiles[j, k].Die(unregisterWithTileManager: false);
+                                        tiles[j, k].Die(false, false);
                                         Match newMatch = new Match();
                                         newMatch.Count = 1;
                                         newMatch.Start = new IntPair(j, k);
@@ -400,7 +400,7 @@ public class Grid : MonoBehaviour
                     // A dead tile's slot is cleared here so GetNewTiles can fill it.
                     if (tiles[i, j].IsDead)
                     {
-                        Destroy(tiles[i, j]);
+                        Destroy(tiles[i, j].gameObject);
                         tiles[i, j] = null;
                         refillEmptyGrids = true;
                     }
@@ -449,7 +449,7 @@ public class Grid : MonoBehaviour
                     {
                         for (int j = 0; j < Rows; j++)
                         {
-                            tiles[i, j].Die(false);
+                            tiles[i, j].Die(false, false);
                         }
                     }
 
@@ -502,7 +502,7 @@ public class Grid : MonoBehaviour
         {
             for (int i = 0; i < Columns; i++)
             {
-                tiles[i, j].Die(false);
+                tiles[i, j].Die(false, false);
             }
         }
         ClickedIndicator.position = new Vector2(1000, 1000);
@@ -548,7 +548,7 @@ public class Grid : MonoBehaviour
 
                 // Each cell is tried as the start of a horizontal and a vertical run; cells too
                 // near the right or bottom edge to start a run of three skip that direction.
-                if (tiles[i, j].CanMatch(xDir: false, yDir: false))
+                if (tiles[i, j].CanMatch(horizontal: false, vertical: false))
                 {
                     if (i < Columns - 2)
                     {
@@ -559,7 +559,7 @@ public class Grid : MonoBehaviour
                         }
                         int newBackground = tiles[i + streak, j].MyBackground;
                         TileScript.TileMode mode = tiles[i + streak, j].MyMode;
-                        while (i + streak < k && tiles[i + streak, j].MyBackground == background && tiles[i + streak, j].CanMatch(xDir: true, yDir: false) == true)
+                        while (i + streak < k && tiles[i + streak, j].MyBackground == background && tiles[i + streak, j].CanMatch(horizontal: true, vertical: false) == true)
                         {
                             if (tiles[i + streak, j].MyType != TileScript.TileType.None)
                             {
@@ -595,7 +595,7 @@ public class Grid : MonoBehaviour
                                 GameObject part = Instantiate(matchedParticleEffect);
                                 part.transform.position = new Vector3(tiles[i + s, j].transform.position.x, tiles[i + s, j].transform.position.y, tiles[i + s, j].transform.position.z);
                                 part.GetComponent<ChangeParticleMaterial>().ChangeMaterial(newBackground);
-                                tiles[i + s, j].Die();
+                                tiles[i + s, j].Die(true, false);
 
                                 //If one of the matched tiles was about to be clicked, then don't allow them to be clicked any more
                                 if (clickedTile.x == i + s && clickedTile.y == j)
@@ -630,7 +630,7 @@ public class Grid : MonoBehaviour
                             tileTypesTemp.Add(tiles[i, j].MyType);
                         }
                         int newBackground = tiles[i, j + streak].MyBackground;
-                        while (j + streak < l && tiles[i, j + streak].MyBackground == background && tiles[i, j + streak].CanMatch(xDir: false, yDir: true) == true)
+                        while (j + streak < l && tiles[i, j + streak].MyBackground == background && tiles[i, j + streak].CanMatch(horizontal: false, vertical: true) == true)
                         {
                             if (tiles[i, j + streak].MyType != TileScript.TileType.None)
                             {

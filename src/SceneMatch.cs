@@ -253,7 +253,7 @@ public class SceneMatch : MonoBehaviour
 
 		for(int i = 0; i < gameGridCode.Matches.Count; i++)
 		{
-			Grid.MatchInfo m = gameGridCode.Matches[i];
+			Match m = gameGridCode.Matches[i];
 			decimal thisMultiplier = baseMultiplier;
 
 			// multiply multiplier by crush boosts
@@ -300,7 +300,7 @@ public class SceneMatch : MonoBehaviour
 		// for all matches, score for tiles
 		for(int i = 0; i < gameGridCode.Matches.Count; i++)
 		{
-			Grid.MatchInfo m = gameGridCode.Matches[i];
+			Match m = gameGridCode.Matches[i];
 			int currBackID = m.BackgroundID;
 			thisMultiplier = baseMultiplier;
 
@@ -375,7 +375,7 @@ public class SceneMatch : MonoBehaviour
 		for(int i = 0; i < yesMatches.Count; i++)
 		{
 			int currMatch = yesMatches[i];
-			Grid.MatchInfo m = gameGridCode.Matches[currMatch];
+			Match m = gameGridCode.Matches[currMatch];
 			thisMultiplier = baseMultiplier;
 
 			// multiply multiplier by crush boosts

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ChangeParticleMaterial : MonoBehaviour 
+{
+	public Material[] Materials;	// one for each tile background
+
+	public void ChangeMaterial(int index)
+	{
+		GetComponent<ParticleSystem>().GetComponent<Renderer>().material = Materials[index];
+	}
+}
