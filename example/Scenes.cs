@@ -87,8 +87,7 @@ public static class Scenes
 
 		match.ScoreIncreaseText = Prefab(Rising(Text("Score Increase", -7, 3.6f, "")));
 		match.AddedTimeText = Prefab(Rising(Text("Added Time", 7, 4.5f, "")));
-		match.kanaSound = Prefab(Make("Kana Sounds", 0, 0));
-		match.kanaSound.AddComponent<KanaSounds>().Sounds = GlobalJapanese.KanaKeyList.Distinct().Select(n => new AudioClip { name = n }).ToArray();
+		match.kanaSound = KanaSound();
 		match.drip = Drip();
 		match.splash2 = Splash("splash2");
 		match.splash3 = Splash("splash3");
@@ -116,8 +115,7 @@ public static class Scenes
 
 		score.Word1 = Word("Word1", -3);
 		score.Word2 = Word("Word2", 3);
-		score.kanaSound = Prefab(Make("Kana Sounds", 0, 0));
-		score.kanaSound.AddComponent<KanaSounds>().Sounds = GlobalJapanese.KanaKeyList.Distinct().Select(n => new AudioClip { name = n }).ToArray();
+		score.kanaSound = KanaSound();
 
 		Text("Score Label", -4, 6, "Score");
 		Text("Time Label", 0, 6, "Time");
@@ -229,6 +227,13 @@ public static class Scenes
 		timer.AddComponent<SpriteRenderer>().sprite = Blank();
 		timer.AddComponent<ProgressBar>().StartPaused = true;
 		return timer;
+	}
+
+	static GameObject KanaSound()
+	{
+		GameObject sounds = Prefab(Make("Kana Sounds", 0, 0));
+		sounds.AddComponent<KanaSounds>().Sounds = GlobalJapanese.KanaKeyList.Distinct().Select(n => new AudioClip { name = n }).ToArray();
+		return sounds;
 	}
 
 	static GameObject Drip()

@@ -59,7 +59,7 @@ public class JobTests
 		int count = word.KanaCount;
 
 		Play.Swap(match.GetBackgroundFromTargetKana(), (2, 6), (2, 7), BottomRun);
-		WordDisplayerChunk first = Engine.SceneObjects.Select(go => go.GetComponent<WordDisplayerChunk>()).Where(c => c != null).OrderBy(c => c.transform.position.x).First();
+		WordDisplayerChunk first = Play.All<WordDisplayerChunk>().OrderBy(c => c.transform.position.x).First();
 		Assert.Same(first.GetComponent<SetSprite>().Sprites[(int)WordDisplayer.ChunkState.Done], first.GetComponent<SpriteRenderer>().sprite);
 
 		string output = "";

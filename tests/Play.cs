@@ -30,9 +30,14 @@ static class Play
 		return string.Join("\n", Program.Show());
 	}
 
+	public static IEnumerable<T> All<T>() where T : Component
+	{
+		return Engine.SceneObjects.Select(go => go.GetComponent<T>()).Where(c => c != null);
+	}
+
 	public static T Find<T>() where T : Component
 	{
-		return Engine.SceneObjects.Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+		return All<T>().FirstOrDefault();
 	}
 
 	/// <summary>

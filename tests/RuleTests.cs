@@ -12,7 +12,7 @@ public class RuleTests
 
 	static int Count(TileScript.TileType type)
 	{
-		return Engine.SceneObjects.Select(go => go.GetComponent<TileScript>()).Count(t => t != null && t.MyType == type);
+		return Play.All<TileScript>().Count(t => t.MyType == type);
 	}
 
 	[Fact]
@@ -114,9 +114,9 @@ public class RuleTests
 			Play.Run("wait 1.5");
 
 			// A run of four leaves a tile that doubles, one of five tiles that triple.
-			TileScript special = Engine.SceneObjects.Select(go => go.GetComponent<TileScript>()).FirstOrDefault(t => t != null && t.MyType != TileScript.TileType.None);
 			if(n > 3)
 			{
+				TileScript special = Play.All<TileScript>().First(t => t.MyType != TileScript.TileType.None);
 				int c = (int)(special.transform.position.x + 3.5f);
 				int r = (int)(3.5f - special.transform.position.y);
 				int top = System.Math.Min(r, 5);
@@ -210,7 +210,7 @@ public class RuleTests
 		word.GetNextWord();
 		Play.Run("wait 0.02");
 
-		List<WordDisplayerChunk> chunks = Engine.SceneObjects.Select(go => go.GetComponent<WordDisplayerChunk>()).Where(c => c != null).OrderBy(c => c.transform.position.x).ToList();
+		List<WordDisplayerChunk> chunks = Play.All<WordDisplayerChunk>().OrderBy(c => c.transform.position.x).ToList();
 		for(int i = 0; i < chunks.Count; i++)
 		{
 			bool isSmall = small.Contains(GlobalJapanese.GetKana(0)[i]);
