@@ -285,7 +285,7 @@ public class Grid : MonoBehaviour
 
                             // The switch is cancelled if either tile is not Idle or the target is
                             // not an orthogonal neighbour on the board.
-                            if ((newTilesHasBeenSwitched && (tiles[selectedTile.x, selectedTile.y].MyMode != TileScript.TileMode.Idle || tiles[targetTile.x, targetTile.y].MyMode != TileScript.TileMode.Idle)) || !OneAwayAndOnGrid(selectedTile, targetTile))
+                            if (!OneAwayAndOnGrid(selectedTile, targetTile) || (newTilesHasBeenSwitched && (tiles[selectedTile.x, selectedTile.y].MyMode != TileScript.TileMode.Idle || tiles[targetTile.x, targetTile.y].MyMode != TileScript.TileMode.Idle)))
                             {
                                 newTilesHasBeenSwitched = false;
                             }

@@ -34,6 +34,7 @@ public class RuleTests
 		Play.Arrange((2, 6), (2, 7), BottomRun, 0, (0, 7, 3), (1, 7, 3), (2, 6, 3));
 		output = Play.Run("drag -1.5 -2.5 -1.5 -3", "drag -1.5 -2.5 -0.5 -3.5", "drag -3.5 -3.5 -3.5 -4.5", "wait 0.3") + Play.Show();
 		Assert.Empty(Play.PopUps(output));
+		Assert.DoesNotContain("Exception", output);
 		Assert.Equal(before.Cast<TileScript>(), Play.Board().Cast<TileScript>());
 		Assert.True(Play.Find<Grid>().AllIsStill);
 
