@@ -792,7 +792,8 @@ public class Grid : MonoBehaviour
         //If it's not the matching to kana, OR if it is the matching to kana, and it's time to make the matching kana
         if (!MySceneCode.HasTargetKana() || MySceneCode.GetBackgroundFromTargetKana() != -1)
         {
-            for (int i = 0; i < fourInARows + fiveInARows; i++)
+            // Owed tiles beyond the empty slots wait for a later refill.
+            for (int i = 0; i < fourInARows + fiveInARows && aboveMatchedTiles.Count > 0; i++)
             {
                 // Integer Random.Range excludes the upper bound, so any remaining slot can be
                 // chosen; removing it stops it being picked twice.

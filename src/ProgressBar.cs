@@ -120,6 +120,7 @@ public class ProgressBar : MonoBehaviour
 			break;
 		}
 		
+		Destroy(sr.sprite);
 		sr.sprite = Sprite.Create(texture, rect, pivot); 
 	}
 	

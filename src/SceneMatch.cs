@@ -121,17 +121,17 @@ public class SceneMatch : MonoBehaviour
 			MakeEverythingLeave();
 		}
 
-		// count up slowly by diff
+		// count up or down slowly by diff
 		float diff = myScore-currScore;
 		float lerpTo = 3f;
 		// Eases the displayed score toward the real one. Once within one point it snaps, since the
 		// lerp alone never quite reaches it.
-		if(diff > 0)
+		if(diff != 0)
 		{
 			currScore = Mathf.Lerp(currScore, myScore, Time.deltaTime*lerpTo);
 
 			// speed up towards the end
-			if(myScore-1 == (int)currScore)
+			if(Mathf.Abs(myScore-currScore) <= 1)
 			{
 				currScore = myScore;
 			}

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Tutorial driven by step (1–4). Each button names the next StepN method, which clears the
-/// previous set of Leavers before showing the next one.
+/// Tutorial driven by step (1–4, then 5 once the timer is done). Each button names the next StepN
+/// method, which clears the previous set of Leavers before showing the next one.
 /// </summary>
 public class SceneTutorial : MonoBehaviour {
 	List<GameObject> Leavers = new List<GameObject>();
@@ -78,8 +78,9 @@ public class SceneTutorial : MonoBehaviour {
 			}
 		}
 		
-		//Timer is done.
+		//Timer is done. Step 5 makes this run once.
 		if(step == 4 && myTimer.OutOfTime){
+			step = 5;
 			for(int i = 0; i < FinalLeavers.Count; i++){
 				FinalLeavers[i].GetComponent<EnterAndLeave>().Leave();
 			}

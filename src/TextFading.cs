@@ -51,6 +51,7 @@ public class TextFading : MonoBehaviour {
 		delta = tmp/FadeInTime;
 		
 		fadingIn = true;
+		fadingOut = false;
 		
 		initialized = true;
 	}
@@ -61,6 +62,7 @@ public class TextFading : MonoBehaviour {
 		delta = tmp/FadeOutTime;
 		
 		fadingOut = true;
+		fadingIn = false;
 		
 		initialized = true;
 	}

@@ -74,6 +74,22 @@ public class JobTests
 		Assert.Equal(1, PlayerPrefs.GetInt("Rounds"));
 		Assert.True(PlayerPrefs.GetInt("LastScore") >= 100 * count);
 		Assert.Equal(60 + 2 * count, PlayerPrefs.GetFloat("LastTime"));
+
+		// Ending a word with two runs of five owes four special tiles; they wait out the next
+		// word's loading, then outnumber the three slots a run of three leaves.
+		Play.Load("Match-3");
+		Play.Settle();
+		match = Play.Find<SceneMatch>();
+		for(int i = 1; i < Play.Find<WordDisplayer>().KanaCount; i++)
+		{
+			Play.Swap(match.GetBackgroundFromTargetKana(), (2, 6), (2, 7), BottomRun);
+			Play.Settle();
+		}
+		int b = match.GetBackgroundFromTargetKana(), x = (b + 1) % 5;
+		(int, int)[] columns = Enumerable.Range(3, 5).SelectMany(r => new[] { (2, r), (3, r) }).ToArray();
+		Play.Arrange((2, 5), (3, 5), columns, 0, (2, 3, x), (2, 4, x), (3, 5, x), (2, 6, x), (2, 7, x), (3, 3, b), (3, 4, b), (2, 5, b), (3, 6, b), (3, 7, b));
+		output = Play.Drag((2, 5), (3, 5)) + Play.Settle() + Play.Swap(match.GetBackgroundFromTargetKana(), (2, 6), (2, 7), BottomRun) + Play.Settle();
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]

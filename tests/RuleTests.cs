@@ -171,7 +171,9 @@ public class RuleTests
 		bar.SetTargetTime(0.5f);
 		bar.Reset();
 		bar.Unpause();
+		Sprite shown = bar.GetComponent<SpriteRenderer>().sprite;
 		Play.Run("wait 0.4");
+		Assert.True(shown == null);
 		Assert.False(bar.OutOfTime);
 		Play.Run("wait 0.2");
 		Assert.True(bar.OutOfTime);

@@ -259,6 +259,10 @@ namespace UnityEngine
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 			}
+			else
+			{
+				obj.destroyed = true;
+			}
 		}
 
 		static void DestroyTree(GameObject go)

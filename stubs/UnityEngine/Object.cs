@@ -122,7 +122,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Takes a GameObject (with its children) or one component away at the end of the frame.
+		/// Takes a GameObject (with its children), one component or an asset such as a Sprite away
+		/// at the end of the frame.
 		/// </summary>
 		public static void Destroy(Object obj)
 		{
