@@ -6,6 +6,6 @@ public class ChangeParticleMaterial : MonoBehaviour
 
 	public void ChangeMaterial(int index)
 	{
-		GetComponent<ParticleSystem>().GetComponent<Renderer>().material = Materials[index];
+		GetComponent<Renderer>().material = Materials[index];
 	}
 }

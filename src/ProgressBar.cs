@@ -165,7 +165,7 @@ public class ProgressBar : MonoBehaviour
 
 		timeLeft = TargetTime;
 
-		spriteRenderer = GetComponent<Renderer>() as SpriteRenderer;
+		spriteRenderer = GetComponent<SpriteRenderer>();
 		spriteRenderer.sprite = Sprite.Create(texture, spriteRenderer.sprite.rect, pivot);
 	}
 	

@@ -96,13 +96,13 @@ public class SceneCredits : MonoBehaviour
 		// if it starts with *, use the big, bold textmesh
 		if(credits[offset].StartsWith("*"))
 		{
-			justMade = (GameObject)Instantiate(CreditGroupBase);
+			justMade = Instantiate(CreditGroupBase);
 			justMade.GetComponent<TextMesh>().text = credits[offset].Substring(1);		// remove the * char
 			offset++;
 		}
 		else
 		{
-			justMade = (GameObject)Instantiate(CreditPersonBase);
+			justMade = Instantiate(CreditPersonBase);
 			justMade.GetComponent<TextMesh>().text = credits[offset];
 			offset++;
 		}

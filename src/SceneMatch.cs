@@ -73,7 +73,7 @@ public class SceneMatch : MonoBehaviour
 		}
 
 		// instantiate the sound thing
-		myKanaSounds = ((GameObject)Instantiate(kanaSound)).GetComponent<KanaSounds>();
+		myKanaSounds = Instantiate(kanaSound).GetComponent<KanaSounds>();
 	}
 	
 	// Update is called once per frame
@@ -492,7 +492,7 @@ public class SceneMatch : MonoBehaviour
 		totalTime += bonusTime;
 		timerCode.AddTime(bonusTime);
 		
-		((GameObject)Instantiate(AddedTimeText)).GetComponent<RiseFadeDie>().SetText("+" + bonusTime + " Sec");
+		Instantiate(AddedTimeText).GetComponent<RiseFadeDie>().SetText("+" + bonusTime + " Sec");
 	}
 
 	/// <summary>
@@ -607,6 +607,6 @@ public class SceneMatch : MonoBehaviour
 		myScore += (int)(amountToAdd*multiplier);
 		
 		// add the score increased in a little thing
-		((GameObject)Instantiate(ScoreIncreaseText)).GetComponent<TextMesh>().text = ((int)(amountToAdd*multiplier)).ToString();
+		Instantiate(ScoreIncreaseText).GetComponent<TextMesh>().text = ((int)(amountToAdd*multiplier)).ToString();
 	}
 }

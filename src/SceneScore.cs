@@ -40,7 +40,7 @@ public class SceneScore : MonoBehaviour {
 			KanaButtons[i].GetComponent<KanaButton>().SetKana(GlobalJapanese.CurrentKanaList[i]);
 		}
 		
-		myKanaSounds = ((GameObject)Instantiate(kanaSound)).GetComponent<KanaSounds>();
+		myKanaSounds = Instantiate(kanaSound).GetComponent<KanaSounds>();
 		
 		Eng1 = Word1.transform.Find("English").GetComponent<TextMesh>();
 		Kana1 = Word1.transform.Find("Kana").GetComponent<TextMesh>();

@@ -83,7 +83,7 @@ public class SceneTitle : MonoBehaviour {
 	}
 	
 	void MakeSubtitle(){
-		mySubtitle = (GameObject)Instantiate(Subtitle);
+		mySubtitle = Instantiate(Subtitle);
 	}
 	
 	void GiveFeedback(){

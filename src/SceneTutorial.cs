@@ -120,7 +120,7 @@ public class SceneTutorial : MonoBehaviour {
 		// The timer is the last object added, which is the GridTimer. Step 4's checks depend on
 		// myTimer having been set here.
 		myTimer = FinalLeavers[FinalLeavers.Count-1].GetComponent<ProgressBar>();
-		myGrid = ((GameObject)Instantiate(grid)).GetComponent<Grid>();
+		myGrid = Instantiate(grid).GetComponent<Grid>();
 		myGrid.PlayerCanControl = false;
 		myTimer.SetTargetTime(8f);
 		
@@ -134,11 +134,11 @@ public class SceneTutorial : MonoBehaviour {
 		Leavers.Add(Instantiate(button2));
 		
 		// "Over Text" with order 2 draws the tutorial text above the grid and tiles.
-		Leavers[0].GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "Over Text";
-		Leavers[0].GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 2;
+		Leavers[0].GetComponent<Renderer>().sortingLayerName = "Over Text";
+		Leavers[0].GetComponent<Renderer>().sortingOrder = 2;
 		
-		Leavers[1].GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "Over Text";
-		Leavers[1].GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 2;
+		Leavers[1].GetComponent<Renderer>().sortingLayerName = "Over Text";
+		Leavers[1].GetComponent<Renderer>().sortingOrder = 2;
 		
 		currButton = Leavers[Leavers.Count-1].GetComponent<ButtonControl>();
 		myGrid.PlayerCanControl = false;
@@ -167,14 +167,14 @@ public class SceneTutorial : MonoBehaviour {
 		Leavers.Add(Instantiate(text33));
 		Leavers.Add(Instantiate(button3));
 		
-		Leavers[0].GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "Over Text";
-		Leavers[0].GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 2;
+		Leavers[0].GetComponent<Renderer>().sortingLayerName = "Over Text";
+		Leavers[0].GetComponent<Renderer>().sortingOrder = 2;
 		
-		Leavers[1].GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "Over Text";
-		Leavers[1].GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 2;
+		Leavers[1].GetComponent<Renderer>().sortingLayerName = "Over Text";
+		Leavers[1].GetComponent<Renderer>().sortingOrder = 2;
 		
-		Leavers[2].GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "Over Text";
-		Leavers[2].GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 2;
+		Leavers[2].GetComponent<Renderer>().sortingLayerName = "Over Text";
+		Leavers[2].GetComponent<Renderer>().sortingOrder = 2;
 
 		currButton = Leavers[Leavers.Count-1].GetComponent<ButtonControl>();
 	}
@@ -192,8 +192,8 @@ public class SceneTutorial : MonoBehaviour {
 		
 		//Make your final text.
 		FinalLeavers.Add(Instantiate(text41));
-		FinalLeavers[FinalLeavers.Count-1].GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "Over Text";
-		FinalLeavers[FinalLeavers.Count-1].GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 2;
+		FinalLeavers[FinalLeavers.Count-1].GetComponent<Renderer>().sortingLayerName = "Over Text";
+		FinalLeavers[FinalLeavers.Count-1].GetComponent<Renderer>().sortingOrder = 2;
 
 		// The timer was set to 8 s in Step2. It is reset and unpaused only now, so the real
 		// countdown starts at step 4.

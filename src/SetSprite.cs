@@ -10,7 +10,7 @@ public class SetSprite : MonoBehaviour {
 	/// index must be within Sprites.
 	/// </summary>
 	public void SetTheSprite(int index){
-		spriteRenderer = GetComponent<Renderer>() as SpriteRenderer;
+		spriteRenderer = GetComponent<SpriteRenderer>();
 		spriteRenderer.sprite = Sprites[index];
 	}
 }

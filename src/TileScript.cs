@@ -151,7 +151,7 @@ public class TileScript : MonoBehaviour {
 		kanaText = transform.Find("Tile Kana").GetComponent<TextMesh>();
 		kanaText.text = GlobalJapanese.KanaList[GlobalJapanese.CurrentKanaList[background]];
  
-		spriteRenderer = GetComponent<Renderer>() as SpriteRenderer;
+		spriteRenderer = GetComponent<SpriteRenderer>();
 		spriteRenderer.sprite = Sprites[background];
 		
 		// Start sMinDropHeight above the target, then drop. DropTo is the only change allowed out

@@ -8,8 +8,8 @@ public class particleKiller : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerName = Layer;
-		GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder = 2;
+		GetComponent<Renderer>().sortingLayerName = Layer;
+		GetComponent<Renderer>().sortingOrder = 2;
         // Survives scene loads; it removes itself only after emitting and then emptying.
         DontDestroyOnLoad(gameObject);
 	}
