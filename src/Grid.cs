@@ -387,9 +387,9 @@ public class Grid : MonoBehaviour
             // on this.
             allIsStill = true;
 
-            for (int j = 0, l = Rows; j < l; j++)
+            for (int j = 0; j < Rows; j++)
             {
-                for (int i = 0, k = Columns; i < k; i++)
+                for (int i = 0; i < Columns; i++)
                 {
                     if (tiles[i, j].MyMode != TileScript.TileMode.Idle)
                     {
@@ -539,9 +539,9 @@ public class Grid : MonoBehaviour
         bool matchFound = false;
         List<TileScript.TileType> tileTypesTemp = new List<TileScript.TileType>();
 
-        for (int j = 0, l = Rows; j < l; j++)
+        for (int j = 0; j < Rows; j++)
         {
-            for (int i = 0, k = Columns; i < k; i++)
+            for (int i = 0; i < Columns; i++)
             {
                 int background = tiles[i, j].MyBackground;
                 int streak = 1;
@@ -558,8 +558,7 @@ public class Grid : MonoBehaviour
                             tileTypesTemp.Add(tiles[i, j].MyType);
                         }
                         int newBackground = tiles[i + streak, j].MyBackground;
-                        TileScript.TileMode mode = tiles[i + streak, j].MyMode;
-                        while (i + streak < k && tiles[i + streak, j].MyBackground == background && tiles[i + streak, j].CanMatch(horizontal: true, vertical: false) == true)
+                        while (i + streak < Columns && tiles[i + streak, j].MyBackground == background && tiles[i + streak, j].CanMatch(horizontal: true, vertical: false) == true)
                         {
                             if (tiles[i + streak, j].MyType != TileScript.TileType.None)
                             {
@@ -630,7 +629,7 @@ public class Grid : MonoBehaviour
                             tileTypesTemp.Add(tiles[i, j].MyType);
                         }
                         int newBackground = tiles[i, j + streak].MyBackground;
-                        while (j + streak < l && tiles[i, j + streak].MyBackground == background && tiles[i, j + streak].CanMatch(horizontal: false, vertical: true) == true)
+                        while (j + streak < Rows && tiles[i, j + streak].MyBackground == background && tiles[i, j + streak].CanMatch(horizontal: false, vertical: true) == true)
                         {
                             if (tiles[i, j + streak].MyType != TileScript.TileType.None)
                             {
@@ -889,8 +888,7 @@ public class Grid : MonoBehaviour
             return true;
         }
 
-        int randomNumber = Random.Range(0, 2);
-        return randomNumber == 0;
+        return Random.Range(0, 2) == 0;
     }
 
     /// <summary>

@@ -293,8 +293,6 @@ public class SceneMatch : MonoBehaviour
 	{
 		int notMFT = -1;
 		
-		WordDisplayer wd = wordDisplayer.GetComponent<WordDisplayer>();
-
 		decimal thisMultiplier=0;
 
 		// for all matches, score for tiles

@@ -44,11 +44,9 @@ public class TextFading : MonoBehaviour {
 	}
 	
 	public void FadeIn(){
-		float tmp = 1 - text.color.a;
-		
 		// The rate comes from the remaining distance, so the fade always takes FadeInTime. For
 		// example, alpha 0.5 over 2 s gives 0.25 per second.
-		delta = tmp/FadeInTime;
+		delta = (1 - text.color.a)/FadeInTime;
 		
 		fadingIn = true;
 		fadingOut = false;
@@ -57,9 +55,7 @@ public class TextFading : MonoBehaviour {
 	}
 	
 	public void FadeOut(){
-		float tmp = text.color.a;
-		
-		delta = tmp/FadeOutTime;
+		delta = text.color.a/FadeOutTime;
 		
 		fadingOut = true;
 		fadingIn = false;
