@@ -291,7 +291,7 @@ public class SceneMatch : MonoBehaviour
 	// returns -1 for no match
 	private int CheckKanaMatching()
 	{
-		int notMFT = -1;
+		int matchedBackID = -1;
 		
 		decimal thisMultiplier=0;
 
@@ -319,7 +319,7 @@ public class SceneMatch : MonoBehaviour
 			// any match was on it, else -1.
 			if(currBackID == 0)
 			{
-				notMFT = currBackID;
+				matchedBackID = currBackID;
 			}
 			else
 			{
@@ -328,12 +328,12 @@ public class SceneMatch : MonoBehaviour
 			AddToScore(ScoreBoostReason.Matched, m.Count, thisMultiplier);
 		}
 
-		return notMFT;
+		return matchedBackID;
 	}
 
 	private int CheckWordMatching()
 	{
-		int notMFT = -1;
+		int matchedBackID = -1;
 		
 		bool foundANewWord = false;
 
@@ -357,7 +357,7 @@ public class SceneMatch : MonoBehaviour
 					{
 						yesMatches.Add(i);
 						foundANewWord = true;
-						notMFT = currBackID;			// last matched background ID
+						matchedBackID = currBackID;			// last matched background ID
 
 						// go to the next kana, combine the long vowels etc
 						wd.GoToNextKana();
@@ -423,7 +423,7 @@ public class SceneMatch : MonoBehaviour
 			}
 		}
 
-		return notMFT;
+		return matchedBackID;
 	}
 
 	void ChangeSceneToScore()
